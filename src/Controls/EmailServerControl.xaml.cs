@@ -7,6 +7,7 @@ using AutoMate.Resources.Triggers.Email;
 using AutoMate.Triggers.Email.Binders;
 using AutoMate.Triggers.Email.Clients;
 using AutoMate.Triggers.Email.Constructs;
+using AutoMate.Triggers.Email.Enums;
 using AutoMate.Triggers.Email.Utilities;
 using AutoMate.Triggers.UI.WPF;
 using System.Threading.Tasks;
