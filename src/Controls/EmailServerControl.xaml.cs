@@ -108,8 +108,8 @@ namespace AutoMate.Triggers.Email.UI.Controls
 
 		public EmailServerBinder Binder
 		{
-			// The binder lives in DataContext, so assigning it also rebinds the Impersonate
-			// checkbox. The cast throws if the DataContext holds any other type.
+			// The binder lives in DataContext, so assigning it also rebinds every input. The cast
+			// throws if the DataContext holds any other type.
 			get { return (EmailServerBinder)DataContext; }
 			set { DataContext = value; }
 		}
@@ -126,8 +126,15 @@ namespace AutoMate.Triggers.Email.UI.Controls
 			_isInitialized = false;
 			InitializeComponent();
 
-			// POP3 authentication types are loaded first. No handler shown here switches the list
-			// to the IMAP types.
+			cmbProtocolType.ItemsSource = Enum.GetValues(typeof(GetEmailProtocol));
+			cmbSecurity.ItemsSource = Enum.GetValues(typeof(SecurityType));
+			cmbWebDavAuthTypes.ItemsSource = Enum.GetValues(typeof(WebDavAuthentication));
+			// Discover selects the URL protocol by its value, so the items keep the enum's order.
+			cmbExchangeUrlProtocol.ItemsSource = Enum.GetValues(typeof(EWSUrlProtocol));
+			cmbProxyType.ItemsSource = Enum.GetValues(typeof(ProxyType));
+
+			// POP3, the default protocol, has its authentication types loaded first;
+			// CmbProtocolType_SelectionChanged switches the list with the protocol.
 			LoadPop3Authentication();
 
 			// _isInitialized is set only once the control has loaded, which lets the selection
@@ -344,11 +351,18 @@ namespace AutoMate.Triggers.Email.UI.Controls
 		}
 
 		/// <summary>
-		/// Sets the value of the port
+		/// Sets the value of the port to the default of the IMAP or POP3 protocol for the chosen
+		/// security. Other protocols keep the port as it is.
 		/// </summary>
 		private void SetPort()
 		{
-        }
+			GetEmailProtocol protocol = (GetEmailProtocol)Enum.Parse(typeof(GetEmailProtocol), cmbProtocolType.SelectedValue.ToString());
+			bool isImplicit = SecurityType.Implicit.Equals(cmbSecurity.SelectedValue);
+			if (protocol == GetEmailProtocol.Imap)
+				txtPort.Text = isImplicit ? Default_ImapImplicitPort : Default_ImapPort;
+			else if (protocol == GetEmailProtocol.Pop3)
+				txtPort.Text = isImplicit ? Default_Pop3ImplicitPort : Default_Pop3Port;
+		}
 		#endregion Private Methods
 		
 		#region Controls Events
@@ -369,6 +383,12 @@ namespace AutoMate.Triggers.Email.UI.Controls
 				case GetEmailProtocol.ExchangeOnlineModern:
 					lblCurrentFolder.IsEnabled = true;
 					txtCurrentFolder.IsEnabled = true;
+					break;
+				case GetEmailProtocol.Imap:
+					LoadImapAuthentication();
+					break;
+				case GetEmailProtocol.Pop3:
+					LoadPop3Authentication();
 					break;
 			}
 
