@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using AutoMate.Constructs.v11;
 using AutoMate.Resources.Triggers.Email;
+using AutoMate.Triggers.Email.Enums;
+using AutoMate.Triggers.Email.UI.Converters;
 using AutoMate.Triggers.UI.WPF.Controls;
 using AutoMate.Utilities.v11;
 
@@ -19,6 +24,14 @@ namespace AutoMate.Triggers.Email.UI.Controls
             // Hidden rather than Collapsed keeps the hint's row space. With SizeToContent, the
             // window then does not resize when a hint appears.
             this.EmailFilterText.Visibility = Visibility.Hidden;
+
+            // Each field is listed as (member name, label): the name is stored in FieldName, and
+            // cmbFieldName_SelectionChanged reads the label as Value.
+            var labels = new EnumToResourceStringConverter(typeof(EmailFilterField));
+            cmbFieldName.ItemsSource = Enum.GetNames(typeof(EmailFilterField))
+                .Select(name => new KeyValuePair<string, string>(name, labels.Convert(name, typeof(string), null, CultureInfo.CurrentCulture) as string))
+                .ToList();
+            cmbOperator.ItemsSource = new[] { "=", "!=", "Contains", "!Contains", ">", ">=", "<", "<=" };
         }
 
         public EmailFilter EmailFilter
