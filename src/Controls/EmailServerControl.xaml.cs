@@ -149,10 +149,9 @@ namespace AutoMate.Triggers.Email.UI.Controls
         #endregion Constructor
         #region Public Methods
         /// <summary>
-        /// Reports through the editor found by walking up the tree. ExchangeOnlineModern has no
-        /// branch of its own here and falls into the Exchange checks, so it needs an Exchange user
-        /// name and password unless default credentials are in use. Throws if no protocol is
-        /// selected.
+        /// Reports through the editor found by walking up the tree. ExchangeOnlineModern requires
+        /// the tenant ID, client ID and client secret, like Validate(TriggerEditor). Throws if no
+        /// protocol is selected.
         /// </summary>
         public bool Validate()
 		{
@@ -179,6 +178,20 @@ namespace AutoMate.Triggers.Email.UI.Controls
 					// Validate Web Dav Password
 					if (!Editor.Validate(txtWebDavPassword, !String.IsNullOrEmpty(txtWebDavPassword.Password), R.ErrorEmailMissingPassword)) return false;
 				}
+			}
+			else if (protocol == GetEmailProtocol.ExchangeOnlineModern)
+			{
+				// Validate Email Address
+				if (!Editor.Validate(txtEmailAddress, !String.IsNullOrEmpty(txtEmailAddress.Text), R.ErrorEmailMissingEmailAddress)) return false;
+
+				// Validate Tenant Id
+				if (!Editor.Validate(txtEWSOnlineTenantId, !String.IsNullOrEmpty(txtEWSOnlineTenantId.Text), R.ErrorEmailMissingTenantId)) return false;
+
+				// Validate ClientId
+				if (!Editor.Validate(txtEWSOnlineClientId, !String.IsNullOrEmpty(txtEWSOnlineClientId.Text), R.ErrorEmailMissingClientId)) return false;
+
+				// Validate Client Secret
+				if (!Editor.Validate(txtEWSOnlineClientSecret, !String.IsNullOrEmpty(txtEWSOnlineClientSecret.Text), R.ErrorEmailMissingClientSecret)) return false;
 			}
 			else
 			{
@@ -219,9 +232,8 @@ namespace AutoMate.Triggers.Email.UI.Controls
 
 		/// <summary>
 		/// Same checks as Validate() but reports through the given editor instead of searching the
-		/// logical tree. Unlike the overload above, it also has a branch for ExchangeOnlineModern,
-		/// which requires the tenant ID, client ID and client secret. Checks stop at the first
-		/// missing field, so only one error is shown at a time.
+		/// logical tree. Checks stop at the first missing field, so only one error is shown at a
+		/// time.
 		/// </summary>
 		public bool Validate(TriggerEditor parent)
 		{
@@ -497,8 +509,8 @@ namespace AutoMate.Triggers.Email.UI.Controls
 				ExchangeClient exchange = new ExchangeClient(construct);
 				exchange.Connect();
 
-				// Any exception, or Test returning false, falls through to the failure message.
-				// The cursor is reset on the success path before the dialog opens.
+				// Test returning false falls through to the failure message; an exception shows it
+				// with the exception's message. The cursor is reset before each dialog opens.
 				if (exchange.Test())
 				{
 					Cursor = null;
@@ -506,9 +518,11 @@ namespace AutoMate.Triggers.Email.UI.Controls
 					return;
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-
+				Cursor = null;
+				MessageBox.Show(R.TestFailed + Environment.NewLine + ex.Message, R.TestWindowTitle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+				return;
 			}
 			MessageBox.Show(R.TestFailed, R.TestWindowTitle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
 			Cursor = null;
