@@ -29,7 +29,6 @@ namespace AutoMate.Triggers.Email.UI.Editors
 
         private void EmailTriggerEditor_TriggerChanged(object sender, TriggerChangedEventArgs args)
         {
-            var emailBinder = args.Binder as EmailBinder;
             // The connection fields are loaded when a trigger is shown and saved again on
             // TriggerChanging, before the editor moves away from it.
             emailServerControl.Load();
@@ -37,7 +36,6 @@ namespace AutoMate.Triggers.Email.UI.Editors
 
         private void EmailTriggerEditor_TriggerChanging(object sender, TriggerChangingEventArgs args)
         {
-            var emailBinder = args.Binder as EmailBinder;
             emailServerControl.Save();
         }
         
