@@ -330,9 +330,9 @@ namespace AutoMate.Triggers.Email.UI.Controls
 		/// </summary>
 		public void Save()
 		{
-			if (Binder.ProtocolType == AutoMate.Triggers.Email.Enums.GetEmailProtocol.WebDav)
+			if (Binder.ProtocolType == GetEmailProtocol.WebDav)
 				Binder.Password = txtWebDavPassword.Password;
-			else if (Binder.ProtocolType == AutoMate.Triggers.Email.Enums.GetEmailProtocol.Exchange)
+			else if (Binder.ProtocolType == GetEmailProtocol.Exchange)
 				Binder.Password = txtExchangePassword.Password;
 			else
 			{
@@ -455,11 +455,10 @@ namespace AutoMate.Triggers.Email.UI.Controls
 				// Discovery runs off the UI thread and fills construct.ExternalEWSUrl in place.
 				// After the await, execution is back on the UI thread, so the result can be
 				// written straight into the controls.
-				Task discovery = Task.Factory.StartNew(() =>
+				await Task.Factory.StartNew(() =>
 				{
 					Discover.AutoDiscoverEWSUrl(construct);
 				});
-				await discovery;
 				// An empty or whitespace-only URL means discovery found nothing. The server box is
 				// then flagged with the auto-discovery error instead of being cleared.
 				if (!string.IsNullOrWhiteSpace(construct.ExternalEWSUrl)) {
