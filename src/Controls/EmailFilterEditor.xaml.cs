@@ -142,7 +142,7 @@ namespace AutoMate.Triggers.Email.UI.Controls
                     // Late binding expects the item to expose Value. If it does not, the runtime
                     // binder exception is caught and the hint is hidden.
                     dynamic selectedValue = cmbFieldName.SelectedItem;
-                    this.EmailFilterText.Visibility = System.Windows.Visibility.Visible;
+                    this.EmailFilterText.Visibility = Visibility.Visible;
 
                     // Matches the display strings exactly. Attachment Count and any unmatched
                     // field hide the hint.
@@ -152,7 +152,7 @@ namespace AutoMate.Triggers.Email.UI.Controls
                     }
                     else if (selectedValue.Value.Equals("Attachment Count"))
                     {
-                        this.EmailFilterText.Visibility = System.Windows.Visibility.Hidden;
+                        this.EmailFilterText.Visibility = Visibility.Hidden;
                     }
                     else if (selectedValue.Value.Equals("Date"))
                     {
@@ -164,13 +164,13 @@ namespace AutoMate.Triggers.Email.UI.Controls
                     }
                     else
                     {
-                        this.EmailFilterText.Visibility = System.Windows.Visibility.Hidden;
+                        this.EmailFilterText.Visibility = Visibility.Hidden;
                     }
                 }
             }
             catch
             {
-                this.EmailFilterText.Visibility = System.Windows.Visibility.Hidden;
+                this.EmailFilterText.Visibility = Visibility.Hidden;
             }
         }
     }
