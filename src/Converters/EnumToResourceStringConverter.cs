@@ -43,13 +43,13 @@ namespace AutoMate.Triggers.Email.UI.Converters
             // We then check to see if we got non-null object and attempt to pull our markup from it
             // and if provided, return it
 
-            var f = value as string;
+            var memberName = value as string;
 
             // If we were provided a non-nullable value AND a valid Type then lets attempt to return some markup
-            if (!string.IsNullOrWhiteSpace(f) && Type != null)
+            if (!string.IsNullOrWhiteSpace(memberName) && Type != null)
             {
                 // Attempt to get the FieldInfo object for the Type provided (Reflection required)
-                var fieldInfo = Type.GetField(f);
+                var fieldInfo = Type.GetField(memberName);
 
                 // Be sure it is valid and continue
                 if (fieldInfo != null)
